@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+
+// ReSharper disable once CheckNamespace
+public class Readme : ScriptableObject
+{
+    /// <summary>
+    /// Holds data only; nothing in this class reads or checks these fields.
+    /// </summary>
+    public Texture2D icon;
+    public string title;
+    public Section[] sections;
+    public bool loadedLayout;
+
+    [Serializable]
+    public class Section
+    {
+        public string heading, text, linkText, url;
+    }
+}
