@@ -21,17 +21,22 @@ public class GameTests
         return done();
     }
 
-    // Walks under the lowest present still above the player until one is caught.
-    private static void CatchOne(Host host)
+    // Walks under the lowest present still above the player until done.
+    private static void CatchUntil(Host host, Func<bool> done)
     {
-        int money = Game.money;
         Assert.True(StepUntil(() =>
         {
             var next = Falling.Where(p => p.transform.position.y > Player.position.y).OrderBy(p => p.transform.position.y).FirstOrDefault();
             float dx = next == null ? 0 : next.transform.position.x - Player.position.x;
             host.Run(dx > 0.3f ? "d" : dx < -0.3f ? "a" : "wait");
-            return Game.money > money;
+            return done();
         }));
+    }
+
+    private static void CatchOne(Host host)
+    {
+        int money = Game.money;
+        CatchUntil(host, () => Game.money > money);
     }
 
     private static void LoseRound() => Assert.True(StepUntil(() => Game.rouletteViewIsRunning));
@@ -145,10 +150,10 @@ public class GameTests
     {
         var host = Start("SampleScene");
         var sound = Find<PresentController>("Player").collectPresentSound;
-        CatchOne(host);
-        int tier = Assert.Single(Game.presentsCollectedDuringGame);
-        Assert.Equal(50 * tier, Game.score);
-        Assert.Equal(1, Game.money);
+        var caught = Game.presentsCollectedDuringGame;
+        CatchUntil(host, () => caught.Contains(1) && caught.Contains(2) && caught.Contains(3));
+        Assert.Equal(caught.Sum(tier => 50 * tier), Game.score);
+        Assert.Equal(caught.Count, Game.money);
         Assert.True(sound.isPlaying);
         host.Run("wait");
         Assert.DoesNotContain(Falling, p => Math.Abs(p.transform.position.y - Player.position.y) < 1);
@@ -160,8 +165,8 @@ public class GameTests
         var host = Start("SampleScene");
         host.Run("wait");
         Find<PresentController>("Player").multiplierActive = true;
-        CatchOne(host);
-        Assert.Equal(150 * Game.presentsCollectedDuringGame.Single(), Game.score);
+        CatchUntil(host, () => Game.presentsCollectedDuringGame.Contains(2));
+        Assert.Equal(Game.presentsCollectedDuringGame.Sum(tier => 150 * tier), Game.score);
     }
 
     // Job 5
