@@ -114,8 +114,9 @@ public static class Scenes
         drop.gameController = game;
         drop.dropPresentsAnimator = drop.gameObject.AddComponent<Animator>();
         var belt = Place("ConveyorBelt", 104, 0);
-        belt.AddComponent<BoxCollider2D>().size = new Vector2(6, 1);
-        belt.GetComponent<BoxCollider2D>().isTrigger = true;
+        var beltBox = belt.AddComponent<BoxCollider2D>();
+        beltBox.size = new Vector2(6, 1);
+        beltBox.isTrigger = true;
         belt.AddComponent<ConveyorBeltBehaviour>();
 
         MusicPlayer();

@@ -70,7 +70,7 @@ namespace UnityEngine
             sceneName = name;
             int first = objects.Count;
             build();
-            objects.Skip(first).ToList().ForEach(Wake);
+            WakeFrom(first);
             EndOfFrame();
         }
 
@@ -132,11 +132,11 @@ namespace UnityEngine
 
         internal static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
         {
+            int first = objects.Count;
             var clone = Clone(original, null);
-            clone.name += "(Clone)";
             clone.transform.position = position;
             clone.transform.rotation = rotation;
-            WakeAll(clone);
+            WakeFrom(first);
             return clone;
         }
 
@@ -156,11 +156,8 @@ namespace UnityEngine
             return go;
         }
 
-        private static void WakeAll(GameObject go)
-        {
-            Wake(go);
-            foreach (var child in go.transform.children) WakeAll(child.gameObject);
-        }
+        // Awake for the objects created from the index on: a scene just built, or a clone.
+        private static void WakeFrom(int first) => objects.Skip(first).ToList().ForEach(Wake);
 
         private static void Wake(GameObject go)
         {
@@ -185,7 +182,7 @@ namespace UnityEngine
                 Type type = field.FieldType;
                 Type generic = type.IsGenericType ? type.GetGenericTypeDefinition() : null;
                 if (type.IsArray) field.SetValue(component, Array.CreateInstance(type.GetElementType(), 0));
-                else if (generic == typeof(List<>) || generic == typeof(UnityEvent<>) || type == typeof(UnityEvent))
+                else if (generic == typeof(List<>) || generic == typeof(UnityEvent<>))
                     field.SetValue(component, Activator.CreateInstance(type));
             }
         }

@@ -137,9 +137,7 @@ public class GameTests
         Assert.True(StepUntil(() => Falling.Any(p => !ReferenceEquals(p, first)) || frames++ < 0));
         Assert.InRange(frames, 49, 51);
 
-        LoseRound();
-        host.Run("wait 100");
-        Assert.Empty(Falling);
+        LoseRoundAndSettle();
         host.Run("wait 200");
         Assert.Empty(Falling);
     }
