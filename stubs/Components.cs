@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not the engine): the built-in components and assets that src/
 // uses, with only the members that src/ and the start call.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -67,8 +68,8 @@ namespace UnityEngine
     public class Camera : Component
     {
         /// <summary>The first active camera tagged MainCamera.</summary>
-        public static Camera main => System.Array.Find(GameObject.FindGameObjectsWithTag("MainCamera"),
-            go => go.GetComponent<Camera>() is not null)?.GetComponent<Camera>();
+        public static Camera main =>
+            GameObject.FindGameObjectsWithTag("MainCamera").Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c is not null);
     }
 
     public class Canvas : Component { }
