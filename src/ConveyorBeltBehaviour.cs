@@ -36,6 +36,9 @@ public class ConveyorBeltBehaviour : MonoBehaviour
 
     private void OnTriggerExit2D(Collider2D collision)
     {
+        if (!collision.CompareTag("SpawnedPresent"))
+            return;
+
         // Destroy Present
         Destroy(collision.gameObject);
     }

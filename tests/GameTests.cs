@@ -249,6 +249,7 @@ public class GameTests
         CatchOne(host);
         LoseRound();
         int caught = Game.presentsCollectedDuringGame.Count;
+        var passer = UnityEngine.Object.Instantiate(Game.presentsList[0], new Vector3(104, 2, 0), Quaternion.identity);
         var seen = new HashSet<GameObject>();
         bool carried = false;
         StepUntil(() =>
@@ -263,6 +264,7 @@ public class GameTests
         Assert.Equal(caught, seen.Count);
         Assert.True(carried);
         Assert.All(seen, present => Assert.True(present == null));
+        Assert.True(passer != null && passer.transform.position.y < -1, "a gameplay present falls through the belt");
         Assert.True(Find<DropPresentsCollectedPortal>("DropPresentsCollectedPortal").dropPresentsAnimator.GetBool("dropPresent"));
     }
 
