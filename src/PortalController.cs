@@ -47,7 +47,7 @@ public class PortalController : MonoBehaviour
             int presentsRNG = Random.Range(0, 3); //present types list
 
 
-            GameObject spawnedPresent = Instantiate(gameController.presentsList[presentsRNG], spawnPoints[spawnPointsRNG].transform.position, Quaternion.identity); //spawn the presents depending on the order of the roll
+            Instantiate(gameController.presentsList[presentsRNG], spawnPoints[spawnPointsRNG].transform.position, Quaternion.identity); //spawn the presents depending on the order of the roll
             animations[spawnPointsRNG].SetTrigger("drop"); //trigger the animations for a random spawn point selected
             dropCooldown = actualCooldown; //reset the cooldown when the present is instantiated
         }
