@@ -2,11 +2,11 @@ using System;
 using UnityEngine;
 
 // ReSharper disable once CheckNamespace
+/// <summary>
+/// Holds data only; nothing in this class reads or checks these fields.
+/// </summary>
 public class Readme : ScriptableObject
 {
-    /// <summary>
-    /// Holds data only; nothing in this class reads or checks these fields.
-    /// </summary>
     public Texture2D icon;
     public string title;
     public Section[] sections;
