@@ -61,7 +61,7 @@ public class GameTests
         return Ruleta.ObtenerCasillaActual();
     }
 
-    // Job 1
+    // MainmenuManager, AudioPlayer
     [Fact]
     public void MenuPlayLoadsTheGameKeepingTheMenuMusic()
     {
@@ -84,7 +84,7 @@ public class GameTests
         Assert.True(host.Quit);
     }
 
-    // Job 2
+    // PlayerMovement
     [Fact]
     public void KeysMoveFlipAndAnimateThePlayer()
     {
@@ -119,7 +119,7 @@ public class GameTests
         Assert.Equal(0f, Player.eulerAngles.y);
     }
 
-    // Job 3
+    // PortalController
     [Fact]
     public void PresentsDropFromTheSpawnPointsOncePerCooldown()
     {
@@ -142,7 +142,7 @@ public class GameTests
         Assert.Empty(Falling);
     }
 
-    // Job 4
+    // PresentController
     [Fact]
     public void CatchingAPresentScoresByTierAndPaysOne()
     {
@@ -167,7 +167,7 @@ public class GameTests
         Assert.Equal(Game.presentsCollectedDuringGame.Sum(tier => 150 * tier), Game.score);
     }
 
-    // Job 5
+    // DestroyPresents, CameraShake
     [Fact]
     public void AMissCostsHealthAndShakesTheCamera()
     {
@@ -188,7 +188,7 @@ public class GameTests
         Assert.Equal((0f, 0f, -10f), (camera.localPosition.x, camera.localPosition.y, camera.localPosition.z));
     }
 
-    // Job 6
+    // GameController: HUD and round end
     [Fact]
     public void HudShowsTheCountsAndZeroHealthTurnsToTheRoulette()
     {
@@ -216,7 +216,7 @@ public class GameTests
         Assert.Equal("Health: 4", Game.healthTxt.text);
     }
 
-    // Job 7
+    // GameController: pause
     [Fact]
     public void EscapePausesAndEscapeOrResumeGoesOn()
     {
@@ -240,7 +240,7 @@ public class GameTests
         Assert.True(host.Quit);
     }
 
-    // Job 8
+    // DropPresentsCollectedPortal, ConveyorBeltBehaviour
     [Fact]
     public void CaughtPresentsRideTheBeltOncePerVisit()
     {
@@ -268,7 +268,7 @@ public class GameTests
         Assert.True(Find<DropPresentsCollectedPortal>("DropPresentsCollectedPortal").dropPresentsAnimator.GetBool("dropPresent"));
     }
 
-    // Job 9
+    // RuletaPuntero
     [Fact]
     public void SpinCostsTwentyFiveAndTurnsAtLeastThreeTimesToASlot()
     {
@@ -345,7 +345,7 @@ public class GameTests
         Assert.Single(names);
     }
 
-    // Job 10
+    // PowerupPowerdownmanager
     [Fact]
     public void TheSlotAppliesItsPowerWithTextElfAndSound()
     {
@@ -365,7 +365,7 @@ public class GameTests
         Assert.True(powers.badSound.isPlaying);
     }
 
-    // Job 11
+    // GameController.ChangeToGameView
     [Fact]
     public void BackToTheGameStartsANewRound()
     {
@@ -385,7 +385,7 @@ public class GameTests
         Assert.True(StepUntil(() => Falling.Length > 0, 200));
     }
 
-    // Job 12
+    // AudioPlayer
     [Fact]
     public void MusicPlaysEachClipOnceACycleMovesOnAndCanBeSkipped()
     {
